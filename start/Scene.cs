@@ -224,7 +224,7 @@ namespace Start
             Add<CannonBullet>(bullet).meshPrefab = Prefab("BulletMesh");
             Add<Collider>(bullet);
             var body = Add<Rigidbody>(bullet);
-            body.mass = 10;
+            body.mass = 20;
             body.useGravity = false;
             c.bulletPrefab = bullet;
 

@@ -1,0 +1,49 @@
+// Runs the start program on a command script in an assembly context of its own, so each run
+// starts with fresh statics, as a new start of the game would.
+using System;
+using System.IO;
+using System.Reflection;
+using System.Runtime.Loader;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class Game : IDisposable
+{
+    public readonly string Prefs = Path.GetTempFileName();
+
+    class Context : AssemblyLoadContext
+    {
+        public Context() : base(true) { }
+        protected override Assembly Load(AssemblyName name)
+        {
+            string path = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
+            return name.Name != "System.Runtime" && File.Exists(path) && name.Name != "xunit.core" ? LoadFromAssemblyPath(path) : null;
+        }
+    }
+
+    public Game(string prefs = "") => File.WriteAllText(Prefs, prefs);
+
+    public string Run(string commands)
+    {
+        var context = new Context();
+        Assembly start = context.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, "Start.dll"));
+        TextWriter console = Console.Out;
+        var output = new StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            start.GetType("Start.Program").GetMethod("Run").Invoke(null, new object[] { new[] { "--prefs", Prefs }, new StringReader(commands) });
+        }
+        finally
+        {
+            Console.SetOut(console);
+            context.Unload();
+        }
+        return output.ToString();
+    }
+
+    public string PrefsText => File.ReadAllText(Prefs);
+
+    public void Dispose() => File.Delete(Prefs);
+}
