@@ -283,12 +283,13 @@ namespace Start
             world.mainCamera = mainCamera;
             world.groupsData = new[] { Group("House", house), Group("Cannon", cannon), Group("Pyro", factory, workshop),
                 Group("Balloon", balloon), Group("River", river), Group("Model", model) };
-            world.cityGroups = new[] { new CityGroup { name = "City", tileManager = Tiles((new[] { "city0", "city1" }, 0, 600), (new[] { "city1", "city2" }, 600, 0)) } };
+            world.cityGroups = new[] { new CityGroup { name = "City", tileManager = Tiles((new[] { "city0", "city1" }, 0, 600), (new[] { "city1", "city2" }, 600, 0)) },
+                new CityGroup { name = "TutorialCity", tileManager = Tiles((new[] { "city0", "city1" }, 0, 0)) } };
             world.decorationGroups = new[] { new DecorationGroup { name = "Garden", tileManager = Tiles((new[] { "garden0" }, 0, 0)) } };
             world.terrainInfo = new[]
             {
                 new TerrainInfo { name = "Default", model = terrain, length = 300, availableTerrains = new[] { "Default" }, availableDecorations = new[] { "Garden" }, availableCities = new[] { "City" } },
-                new TerrainInfo { name = "Tutorial0", model = terrain, length = 300, availableTerrains = new[] { "Default" }, availableDecorations = new string[0], availableCities = new[] { "City" } },
+                new TerrainInfo { name = "Tutorial0", model = terrain, length = 1200, availableTerrains = new[] { "Default" }, availableDecorations = new string[0], availableCities = new[] { "TutorialCity" } },
             };
         }
 
@@ -479,6 +480,7 @@ namespace Start
         ToyShopView BuildToyShop()
         {
             var v = new ToyShopView();
+            v.shopBackgroundCamera = shopCamera;
             var gui = v.gui = Obj("ToyShopGUI");
             var t = gui.transform;
             v.closeButton = Rend("CloseButton", t, V(-115, 80), 20);

@@ -40,6 +40,7 @@ public class Game : IDisposable
             Console.SetOut(console);
             context.Unload();
         }
+        Assert.DoesNotContain("Exception in ", output.ToString());
         return output.ToString();
     }
 
