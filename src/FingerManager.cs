@@ -63,6 +63,7 @@ public class FingerManager : MonoBehaviour {
 
           if(fingersData[fingerID].touchPhase == TouchPhase.Began) {
             fingersData[fingerID].OnTouchBegan();
+            fingersData[fingerID].Attach(hit.collider.gameObject);
           }
         }
       }
