@@ -231,7 +231,7 @@ namespace Start
             var rocket = Prefab("PyroRocket");
             var pr = Add<PyroRocket>(rocket);
             var rocketBody = Add<Rigidbody>(rocket);
-            rocketBody.velocity = V(0, 30, 10);
+            rocketBody.velocity = V(0, 15, 60);
             pr.meshPrefab = Prefab("RocketMesh");
             pr.trailEffectPrefab = Particles("RocketTrail");
             pr.fxPrefabs = new[] { RocketFx("RocketFx1"), RocketFx("RocketFx2") };
