@@ -2,6 +2,7 @@
 // starts with fresh statics, as a new start of the game would.
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Loader;
 using Xunit;
@@ -24,9 +25,12 @@ public class Game : IDisposable
 
     public Game(string prefs = "") => File.WriteAllText(Prefs, prefs);
 
+    Context context;
+
     public string Run(string commands)
     {
-        var context = new Context();
+        context?.Unload();
+        context = new Context();
         Assembly start = context.LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, "Start.dll"));
         TextWriter console = Console.Out;
         var output = new StringWriter();
@@ -38,7 +42,6 @@ public class Game : IDisposable
         finally
         {
             Console.SetOut(console);
-            context.Unload();
         }
         Assert.DoesNotContain("Exception in ", output.ToString());
         return output.ToString();
@@ -46,5 +49,18 @@ public class Game : IDisposable
 
     public string PrefsText => File.ReadAllText(Prefs);
 
-    public void Dispose() => File.Delete(Prefs);
+    /// <summary>The live objects of a type of the last run's scene, found as the scripts find them.</summary>
+    public dynamic[] Find(string typeName)
+    {
+        Assembly engine = context.Assemblies.First(a => a.GetName().Name == "Stubs");
+        return ((object[])engine.GetType("UnityEngine.Object").GetMethod("FindObjectsOfType").Invoke(null, new object[] { Type(typeName) })).Cast<dynamic>().ToArray();
+    }
+
+    public Type Type(string typeName) => context.Assemblies.Select(a => a.GetType(typeName)).First(t => t != null);
+
+    public void Dispose()
+    {
+        context?.Unload();
+        File.Delete(Prefs);
+    }
 }

@@ -61,7 +61,7 @@ public class InGameTests
     public void ACannonHitOffersARepairThatCostsCandy()
     {
         using var game = new Game(Veteran + "Candy=150\n");
-        string output = game.Run(UntilHit + "click RepairButton\nstatus\nwait 4\nstatus\n");
+        string output = game.Run(UntilHit + "click RepairButton\nstatus\nwait 2\nstatus\n");
         Assert.Contains("cannonShot", output);
         Assert.Contains("state=Repair ", output);
         Assert.Contains("RepairView_Repaired RepairCost=200", output);
