@@ -109,7 +109,15 @@ namespace Start
                 "state={0} score={1:0} distance={2:0.0} candy={3} bombs={4} alive={5} highscore={6:0} buildings={7} liveBombs={8} coinDrops={9}",
                 mc.GetState(), mc.player.GetScore(), mc.player.GetFlightDistance(), ToyBomberSettings.GetCandy(), bombs,
                 mc.player.IsAlive(), mc.GetHighscore(), GameObject.FindGameObjectsWithTag("Buildings").Length,
-                Object.FindObjectsOfType(typeof(Bomb)).Length, Object.FindObjectsOfType(typeof(CoinDrop)).Length);
+                Object.FindObjectsOfType(typeof(Bomb)).Length, Object.FindObjectsOfType(typeof(CoinDrop)).Length)
+                + string.Format(CultureInfo.InvariantCulture,
+                " balls={0} chunks={1} rockets={2} spheres={3} balloonTop={4:0.0} riverOffset={5:0.00}",
+                GameObject.FindGameObjectsWithTag("Ball").Length,
+                Object.FindObjectsOfType(typeof(Transform)).Count(t => t.name == "GroundChunk"),
+                Object.FindObjectsOfType(typeof(PyroRocket)).Length, Object.FindObjectsOfType(typeof(ExplosionSphere)).Length,
+                Object.FindObjectsOfType(typeof(Baloon)).Cast<Baloon>().Select(b => b.transform.position.y).DefaultIfEmpty().Max(),
+                Object.FindObjectsOfType(typeof(GardenRiver)).Cast<GardenRiver>()
+                    .Select(r => r.transform.Find("RiverMesh/River").GetComponent<Renderer>().material.mainTextureOffset.x).DefaultIfEmpty().Min());
         }
     }
 }
