@@ -1,11 +1,9 @@
 using System.Linq;
 using Xunit;
+using static Game;
 
 public class ComponentTests
 {
-    const string Veteran = "TutorialEnabled=0\nCoinsTutorialEnabled=0\nGemsTutorialEnabled=0\n";
-    const string Play = "wait 1.5\nclick PlayButton\n";
-
     [Fact]
     public void TheDecorationsOfAStreamedGardenTileComeAlive()
     {

@@ -11,6 +11,10 @@ using Xunit;
 
 public class Game : IDisposable
 {
+    /// <summary>The prefs of a player past all three tutorials, and the commands that start a game.</summary>
+    public const string Veteran = "TutorialEnabled=0\nCoinsTutorialEnabled=0\nGemsTutorialEnabled=0\n";
+    public const string Play = "wait 1.5\nclick PlayButton\n";
+
     public readonly string Prefs = Path.GetTempFileName();
 
     class Context : AssemblyLoadContext

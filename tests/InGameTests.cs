@@ -1,10 +1,9 @@
 using System.Linq;
 using Xunit;
+using static Game;
 
 public class InGameTests
 {
-    const string Veteran = "TutorialEnabled=0\nCoinsTutorialEnabled=0\nGemsTutorialEnabled=0\n";
-    const string Play = "wait 1.5\nclick PlayButton\n";
     const string UntilHit = Play + "wait 12.5\nstatus\n";
 
     static string Last(string output) => output.Split('\n').Last(l => l.StartsWith("state="));

@@ -1,11 +1,10 @@
 using System.IO;
 using System.Linq;
 using Xunit;
+using static Game;
 
 public class MenuTests
 {
-    const string Veteran = "TutorialEnabled=0\nCoinsTutorialEnabled=0\nGemsTutorialEnabled=0\n";
-
     [Fact]
     public void PlayStartsANewGameOnceTheMenuIsIdle()
     {
