@@ -7,10 +7,7 @@ using System;
 
 namespace GoogleMobileAds.Api
 {
-    public class AdFailedToLoadEventArgs : EventArgs
-    {
-        public string Message { get; set; }
-    }
+    public class AdFailedToLoadEventArgs : EventArgs { }
 
     public class AdSize
     {
@@ -35,7 +32,7 @@ namespace GoogleMobileAds.Api
         public void LoadAd(AdRequest request)
         {
             Console.WriteLine("AdMob stand-in: interstitial failed to load (no network)");
-            AdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "no network" });
+            AdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs());
         }
 
         public bool IsLoaded() => false;
@@ -54,7 +51,7 @@ namespace GoogleMobileAds.Api
         public void LoadAd(AdRequest request)
         {
             Console.WriteLine("AdMob stand-in: banner failed to load (no network)");
-            AdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "no network" });
+            AdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs());
         }
 
         public void Destroy() { }

@@ -55,10 +55,9 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Bounds bounds => new Bounds(transform.position, Renderer.Abs(transform.lossyScale));
-        public Rigidbody attachedRigidbody => GetComponent<Rigidbody>();
     }
 
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, Impulse }
 
     public class Collision
     {
@@ -113,7 +112,6 @@ namespace UnityEngine
         public Vector3 angularVelocity;
         public float mass = 1f;
         public bool useGravity = true;
-        public bool isKinematic;
         internal HashSet<Collider> touching = new HashSet<Collider>();
 
         /// <summary>Force acts over one physics step of 0.02 s, as Unity's default fixed step.</summary>
@@ -122,9 +120,7 @@ namespace UnityEngine
             switch (mode)
             {
                 case ForceMode.Force: velocity += force / mass * 0.02f; break;
-                case ForceMode.Acceleration: velocity += force * 0.02f; break;
-                case ForceMode.Impulse: velocity += force / mass; break;
-                default: velocity += force; break;
+                default: velocity += force / mass; break;
             }
         }
 
@@ -137,7 +133,7 @@ namespace UnityEngine
             var bodies = GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody>()).ToArray();
             foreach (Rigidbody body in bodies)
             {
-                if (body.isKinematic || body.destroyed) continue;
+                if (body.destroyed) continue;
                 if (body.useGravity) body.velocity += Physics.gravity * dt;
                 Vector3 from = body.transform.position, to = from + body.velocity * dt;
                 body.transform.position = to;
@@ -209,10 +205,9 @@ namespace UnityEngine
     {
         public float playbackSpeed = 1f;
         public bool isPlaying { get; private set; }
-        public int particleCount { get; private set; }
-        public void Play() { isPlaying = true; particleCount = 1; }
+        public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;
-        public void Clear() => particleCount = 0;
+        public void Clear() { }
     }
 
     public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
@@ -321,7 +316,7 @@ namespace UnityEngine
 
     /// <summary>
     /// States with lengths and transitions between them: one taken at the end of its state, or
-    /// one taken when a float parameter reaches a threshold or a trigger is set.
+    /// one taken when a float parameter reaches a threshold.
     /// </summary>
     public class Animator : Behaviour
     {
@@ -330,7 +325,6 @@ namespace UnityEngine
         Dictionary<string, float> lengths = new Dictionary<string, float>();
         List<Transition> transitions = new List<Transition>();
         Dictionary<string, float> floats = new Dictionary<string, float>();
-        HashSet<string> triggers = new HashSet<string>();
         string current = "";
         float time;
         public RuntimeAnimatorController runtimeAnimatorController;
@@ -347,8 +341,6 @@ namespace UnityEngine
 
         public void Play(string name) { current = name; time = 0; }
         public void SetFloat(string name, float value) => floats[name] = value;
-        public void SetBool(string name, bool value) => floats[name] = value ? 1 : 0;
-        public void SetTrigger(string name) => triggers.Add(name);
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) =>
             new AnimatorStateInfo { stateName = current, normalizedTime = time / (lengths.TryGetValue(current, out float l) ? l : 1f) };
@@ -360,15 +352,11 @@ namespace UnityEngine
             foreach (Transition t in transitions.Where(t => t.from == current))
             {
                 bool go = t.parameter == null ? GetCurrentAnimatorStateInfo(0).normalizedTime >= 1f
-                    : triggers.Remove(t.parameter) || (floats.TryGetValue(t.parameter, out float v) && v >= t.threshold);
+                    : floats.TryGetValue(t.parameter, out float v) && v >= t.threshold;
                 if (go) { Play(t.to); break; }
             }
         }
 
-        internal override void OnCloned()
-        {
-            floats = new Dictionary<string, float>(floats);
-            triggers = new HashSet<string>(triggers);
-        }
+        internal override void OnCloned() => floats = new Dictionary<string, float>(floats);
     }
 }

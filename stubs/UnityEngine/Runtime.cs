@@ -162,8 +162,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) => Values[key] = value.ToString(CultureInfo.InvariantCulture);
         public static void SetFloat(string key, float value) => Values[key] = value.ToString("R", CultureInfo.InvariantCulture);
         public static void SetString(string key, string value) => Values[key] = value;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) => Values.Remove(key);
 
         public static void Save() => File.WriteAllLines(path, Values.Select(p => p.Key + "=" + p.Value));
     }
@@ -194,7 +192,6 @@ namespace UnityEngine
     public class GUIStyle
     {
         public GUIStyleState normal = new GUIStyleState();
-        public int fontSize;
     }
 
     public class GUISkin : Object
