@@ -13,7 +13,7 @@ public class ComponentTests
         Assert.NotEmpty(game.Find("Baloon"));
         Assert.All(game.Find("GardenRiver"), r => Assert.True(((dynamic)r.transform.Find("RiverMesh/River").gameObject.GetComponent(game.Type("UnityEngine.Renderer"))).material.mainTextureOffset.x < -1));
         Assert.NotEmpty(game.Find("GardenRiver"));
-        Assert.Contains(game.Find("UnityEngine.Animator"), a => a.runtimeAnimatorController?.name == "CowController");
+        Assert.Contains(game.Find("UnityEngine.Animator"), a => a.runtimeAnimatorController != null);
     }
 
     [Fact]

@@ -80,6 +80,20 @@ public class InGameTests
     }
 
     [Fact]
+    public void ABombedCannonPaysTheFirstChallengeTierAndPassingTheBestDistancePaysTheRecordOnce()
+    {
+        using var game = new Game(Veteran + "GameCenter_Highscore_ToyBomber_FlightDistance_1=115\n");
+        // The plane swerves off the city line past both cannons' shots, then comes back over the first cannon.
+        string output = game.Run(Play + "wait 10.9\ntilt 0.4\nwait 2.2\ntilt 0\nwait 1.3\ntap\nwait 0.5\nstatus\nwait 1\nstatus\n");
+        var states = output.Split('\n').Where(l => l.StartsWith("state=InGame")).ToArray();
+        Assert.Equal(2, Value(states[0], "candy"));
+        Assert.Contains("tierComplete", output);
+        // Tier 0 pays 10; the record pays the 2 candy collected when the best was passed.
+        Assert.Equal(2 + 10 + 2, Value(states[1], "candy"));
+        Assert.Equal(1, output.Split('\n').Count(l => l.Contains("InGame_Highscore")));
+    }
+
+    [Fact]
     public void PauseStopsTimeAndContinueResumesTheFlight()
     {
         using var game = new Game(Veteran);

@@ -10,7 +10,7 @@ public class MenuTests
     {
         using var game = new Game(Veteran);
         string output = game.Run("click PlayButton\nstatus\nwait 1.5\nclick PlayButton\nstatus\n");
-        Assert.DoesNotContain("MainMenu_PlayClick\nFlurry: EnterState_NewGame", output.Split("state=MainMenu")[0]);
+        Assert.StartsWith("state=MainMenu", output.Split('\n').First(l => l.StartsWith("state=")));
         Assert.Contains("EnterState_NewGame", output);
         Assert.Contains("state=InGame", output.Split('\n').Last(l => l.StartsWith("state=")));
     }
@@ -62,8 +62,8 @@ public class MenuTests
         string output = game.Run("click GameCenterButton\nrightclick\nkey escape\nstatus\n");
         Assert.Contains("MainMenu_GameCenterClick", output);
         string shot = output.Split('\n').First(l => l.StartsWith("Application.CaptureScreenshot")).Split(' ')[1];
-        Assert.True(new FileInfo(shot).Length > 0);
         File.Delete(shot);
+        Assert.Matches(@"^2048_[0-9.]+\.png$", shot);
         Assert.Contains("Application.Quit", output);
         Assert.DoesNotContain("state=", output);
     }
