@@ -40,14 +40,14 @@ public class SharedFunctions {
   /// </summary>
   static public void LogFlurryEvent(string iEventName, params string[] iParameters) {
     Dictionary<string, string> parameters = new Dictionary<string, string>();
-    for (int i = 0; i + 1 < iParameters.Length; i += 2) {
+    for(int i = 0; i + 1 < iParameters.Length; i += 2) {
       parameters[iParameters[i]] = iParameters[i + 1];
     }
     Prime31.FlurryAnalytics.logEvent(iEventName, parameters);
   }
 
   static public void PlayOneShot(AudioSource iSource, AudioClip iClip, float iVolume) {
-    if (ApplicationSettings.IsSoundsEnabled()) {
+    if(ApplicationSettings.IsSoundsEnabled()) {
       iSource.PlayOneShot(iClip, iVolume);
     }
   }
@@ -60,7 +60,7 @@ public class SharedFunctions {
   }
 
   static public void SetLayer(GameObject iGameObject, int iLayer) {
-    foreach (Transform t in iGameObject.GetComponentsInChildren<Transform>()) {
+    foreach(Transform t in iGameObject.GetComponentsInChildren<Transform>()) {
       t.gameObject.layer = iLayer;
     }
   }
@@ -70,7 +70,7 @@ public class SharedFunctions {
   }
 
   static public void SetRenderingEnabled(Renderer[] iRenderers, bool iEnabled) {
-    foreach (Renderer r in iRenderers) {
+    foreach(Renderer r in iRenderers) {
       r.enabled = iEnabled;
     }
   }
@@ -82,11 +82,11 @@ public class SharedFunctions {
   /// </summary>
   static public void SplitDigit(int iNumber, Renderer[] iDigits, bool iActivate, bool iHideLeadingZeros) {
     int number = Mathf.Max(0, iNumber);
-    for (int i = iDigits.Length - 1; i >= 0; i--) {
+    for(int i = iDigits.Length - 1; i >= 0; i--) {
       int digit = number % 10;
       iDigits[i].material.mainTextureOffset = new Vector2(digit / 10f, 0);
       iDigits[i].enabled = !(iHideLeadingZeros && number == 0 && i < iDigits.Length - 1);
-      if (iActivate) {
+      if(iActivate) {
         iDigits[i].gameObject.SetActive(true);
       }
       number /= 10;
@@ -94,7 +94,7 @@ public class SharedFunctions {
   }
 
   static public void Vibrate() {
-    if (ApplicationSettings.IsVibrationEnabled()) {
+    if(ApplicationSettings.IsVibrationEnabled()) {
       Handheld.Vibrate();
     }
   }
