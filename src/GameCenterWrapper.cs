@@ -57,6 +57,9 @@ public class GameCenterWrapper : MonoBehaviour {
   }
 
   public void ShowLeaderboardGUI() {
+    foreach(string board in leaderboardsID) {
+      Debug.Log(board + ": " + GetScore(board));
+    }
   }
 
   public void ShowAchievmentsGUI() {

@@ -58,9 +58,11 @@ public class MenuTests
     [Fact]
     public void LeaderboardEscapeAndScreenshot()
     {
-        using var game = new Game(Veteran);
+        using var game = new Game(Veteran + "GameCenter_Highscore_ToyBomber_FlightDistance_1=321\nGameCenter_Highscore_ToyBomber_Highscore_1=55\n");
         string output = game.Run("click GameCenterButton\nrightclick\nkey escape\nstatus\n");
         Assert.Contains("MainMenu_GameCenterClick", output);
+        Assert.Contains("ToyBomber_FlightDistance_1: 321\n", output);
+        Assert.Contains("ToyBomber_Highscore_1: 55\n", output);
         string shot = output.Split('\n').First(l => l.StartsWith("Application.CaptureScreenshot")).Split(' ')[1];
         File.Delete(shot);
         Assert.Matches(@"^2048_[0-9.]+\.png$", shot);
