@@ -111,13 +111,14 @@ namespace Start
                 mc.player.IsAlive(), mc.GetHighscore(), GameObject.FindGameObjectsWithTag("Buildings").Length,
                 Object.FindObjectsOfType(typeof(Bomb)).Length, Object.FindObjectsOfType(typeof(CoinDrop)).Length)
                 + string.Format(CultureInfo.InvariantCulture,
-                " balls={0} chunks={1} rockets={2} spheres={3} balloonTop={4:0.0} riverOffset={5:0.00}",
+                " balls={0} chunks={1} rockets={2} spheres={3} balloonTop={4:0.0} riverOffset={5:0.00} tanks={6}",
                 GameObject.FindGameObjectsWithTag("Ball").Length,
                 Object.FindObjectsOfType(typeof(Transform)).Count(t => t.name == "GroundChunk"),
                 Object.FindObjectsOfType(typeof(PyroRocket)).Length, Object.FindObjectsOfType(typeof(ExplosionSphere)).Length,
                 Object.FindObjectsOfType(typeof(Baloon)).Cast<Baloon>().Select(b => b.transform.position.y).DefaultIfEmpty().Max(),
                 Object.FindObjectsOfType(typeof(GardenRiver)).Cast<GardenRiver>()
-                    .Select(r => r.transform.Find("RiverMesh/River").GetComponent<Renderer>().material.mainTextureOffset.x).DefaultIfEmpty().Min());
+                    .Select(r => r.transform.Find("RiverMesh/River").GetComponent<Renderer>().material.mainTextureOffset.x).DefaultIfEmpty().Min(),
+                GameObject.FindGameObjectsWithTag("Buildings").Count(g => g.name == "Tank"));
         }
     }
 }

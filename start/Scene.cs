@@ -211,6 +211,7 @@ namespace Start
             Add<Renderer>(Obj("Digit2", candy));
 
             var house = BuildingPrefab<Building>("House", Mesh("HouseMesh"), 30, 1, coinDrop);
+            var tank = BuildingPrefab<Building>("Tank", Mesh("TankMesh"), 40, 2, coinDrop);
 
             var cannonMesh = Mesh("CannonMesh");
             Obj("Smoke", cannonMesh.transform, V(0, 0.5f, 0));
@@ -268,10 +269,11 @@ namespace Start
             Add<Animator>(im.modelPrefab).AddState("graze");
             im.modelAnimationController = new RuntimeAnimatorController("CowController");
 
+            // The toys sold in the shop are locked entries, placed only once bought.
             BuildingGroup Group(string name, params GameObject[] choices) => new BuildingGroup
             {
                 name = name,
-                buildingData = choices.Select(p => new BuildingGroup.BuildingData { name = p.name, prefab = p }).ToArray()
+                buildingData = choices.Select(p => new BuildingGroup.BuildingData { name = p.name, prefab = p, isLocked = p.name == "Tank" || p.name == "Balloon" }).ToArray()
             };
             TileManager Tiles(params (string[] files, int start, int end)[] tiers) => new TileManager
             {
@@ -281,7 +283,7 @@ namespace Start
             var terrain = Prefab("TerrainChunk");
             var world = Add<WorldGenerator>(Obj("WorldGenerator"));
             world.mainCamera = mainCamera;
-            world.groupsData = new[] { Group("House", house), Group("Cannon", cannon), Group("Pyro", factory, workshop),
+            world.groupsData = new[] { Group("House", house, tank), Group("Cannon", cannon), Group("Pyro", factory, workshop),
                 Group("Balloon", balloon), Group("River", river), Group("Model", model) };
             world.cityGroups = new[] { new CityGroup { name = "City", tileManager = Tiles((new[] { "city0", "city1" }, 0, 600), (new[] { "city1", "city2" }, 600, 0)) },
                 new CityGroup { name = "TutorialCity", tileManager = Tiles((new[] { "city0", "city1" }, 0, 0)) } };

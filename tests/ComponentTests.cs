@@ -7,7 +7,7 @@ public class ComponentTests
     [Fact]
     public void TheDecorationsOfAStreamedGardenTileComeAlive()
     {
-        using var game = new Game(Veteran);
+        using var game = new Game(Veteran + "ToyUnlocked_Balloon=1\n");
         game.Run(Play + "wait 2\n");
         Assert.All(game.Find("Baloon"), b => Assert.True(b.transform.position.y > 20));
         Assert.NotEmpty(game.Find("Baloon"));

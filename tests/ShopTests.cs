@@ -73,6 +73,20 @@ public class ShopTests
     }
 
     [Fact]
+    public void OnlyABoughtTankAndBalloonAreStreamedIntoTheGame()
+    {
+        const string fly = "wait 1.5\nclick PlayButton\nwait 3\n";
+        using var locked = new Game(Game.Veteran);
+        locked.Run(fly);
+        Assert.DoesNotContain(locked.Find("Building"), b => b.name == "Tank");
+        Assert.Empty(locked.Find("Baloon"));
+        using var bought = new Game(Game.Veteran + "ToyUnlocked_Tank=1\nToyUnlocked_Balloon=1\n");
+        bought.Run(fly);
+        Assert.Contains(bought.Find("Building"), b => b.name == "Tank");
+        Assert.NotEmpty(bought.Find("Baloon"));
+    }
+
+    [Fact]
     public void TheFirstRepairEndsTheGemsTutorial()
     {
         using var game = new Game("TutorialEnabled=0\nCandy=150\n");
