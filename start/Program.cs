@@ -105,10 +105,11 @@ namespace Start
             MainController mc = scene.mainController;
             InGameView hud = mc.inGameView;
             int bombs = hud.buttonBombSlots.Count(r => r.material.mainTexture == hud.bombSlotActiveTexture);
+            GameObject[] buildings = GameObject.FindGameObjectsWithTag("Buildings");
             return string.Format(CultureInfo.InvariantCulture,
                 "state={0} score={1:0} distance={2:0.0} candy={3} bombs={4} alive={5} highscore={6:0} buildings={7} liveBombs={8} coinDrops={9}",
                 mc.GetState(), mc.player.GetScore(), mc.player.GetFlightDistance(), ToyBomberSettings.GetCandy(), bombs,
-                mc.player.IsAlive(), mc.GetHighscore(), GameObject.FindGameObjectsWithTag("Buildings").Length,
+                mc.player.IsAlive(), mc.GetHighscore(), buildings.Length,
                 Object.FindObjectsOfType(typeof(Bomb)).Length, Object.FindObjectsOfType(typeof(CoinDrop)).Length)
                 + string.Format(CultureInfo.InvariantCulture,
                 " balls={0} chunks={1} rockets={2} spheres={3} balloonTop={4:0.0} riverOffset={5:0.00} tanks={6}",
@@ -118,7 +119,7 @@ namespace Start
                 Object.FindObjectsOfType(typeof(Baloon)).Cast<Baloon>().Select(b => b.transform.position.y).DefaultIfEmpty().Max(),
                 Object.FindObjectsOfType(typeof(GardenRiver)).Cast<GardenRiver>()
                     .Select(r => r.transform.Find("RiverMesh/River").GetComponent<Renderer>().material.mainTextureOffset.x).DefaultIfEmpty().Min(),
-                GameObject.FindGameObjectsWithTag("Buildings").Count(g => g.name == "Tank"));
+                buildings.Count(g => g.name == "Tank"));
         }
     }
 }

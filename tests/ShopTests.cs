@@ -75,7 +75,7 @@ public class ShopTests
     [Fact]
     public void OnlyABoughtTankAndBalloonAreStreamedIntoTheGame()
     {
-        const string fly = "wait 1.5\nclick PlayButton\nwait 3\n";
+        const string fly = Game.Play + "wait 3\n";
         using var locked = new Game(Game.Veteran);
         locked.Run(fly);
         Assert.DoesNotContain(locked.Find("Building"), b => b.name == "Tank");

@@ -115,14 +115,8 @@ namespace UnityEngine
         internal HashSet<Collider> touching = new HashSet<Collider>();
 
         /// <summary>Force acts over one physics step of 0.02 s, as Unity's default fixed step.</summary>
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
-        {
-            switch (mode)
-            {
-                case ForceMode.Force: velocity += force / mass * 0.02f; break;
-                default: velocity += force / mass; break;
-            }
-        }
+        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) =>
+            velocity += force / mass * (mode == ForceMode.Force ? 0.02f : 1f);
 
         internal override void OnCloned() => touching = new HashSet<Collider>();
 
