@@ -53,9 +53,15 @@ public class AdWrapper : MonoBehaviour {
     DontDestroyOnLoad(this);
     created = true;
 
-    // Only the Android Flurry ID is checked here; an empty string skips the analytics session.
-    if(flurryAndroidID.Length > 0) {
-      Prime31.FlurryAnalytics.startSession(flurryAndroidID, false);
+    // The iOS build uses flurryID and the others the Android one; an empty string skips the
+    // analytics session.
+#if UNITY_IOS
+    string flurryKey = flurryID;
+#else
+    string flurryKey = flurryAndroidID;
+#endif
+    if(flurryKey.Length > 0) {
+      Prime31.FlurryAnalytics.startSession(flurryKey, false);
     }
 
     // Chartboost is initialised only when interstitials or the more-apps page are enabled, and the
@@ -108,17 +114,13 @@ public class AdWrapper : MonoBehaviour {
       }
     }
 
-    // Runs only when an interstitial ID is set. An ad that hasn't loaded yet is destroyed and
-    // requested again, so each call restarts a slow load.
+    // Runs only when an interstitial ID is set. An ad that hasn't loaded yet is left to finish; a
+    // new one is requested only when none is pending.
     if(hasFullscreenBanner && GetAdMobInterstitialID() != string.Empty) {
       if(adMobInterstitial != null && adMobInterstitial.IsLoaded()) {
         adMobInterstitial.Show();
         return true;
-      } else {
-        if(adMobInterstitial != null) {
-          adMobInterstitial.Destroy();
-        }
-      
+      } else if(adMobInterstitial == null) {
         RequestAdMobInterstitial();
       }
     }
@@ -301,14 +303,22 @@ public class AdWrapper : MonoBehaviour {
   }
 
   /// <summary>
-  /// Both getters return the Android-named ID fields.
+  /// Both getters return the iOS ID fields in an iOS build and the Android-named ones elsewhere.
   /// </summary>
   string GetAdMobInterstitialID() {
+#if UNITY_IOS
+    return kAdMobInterstitialID;
+#else
     return kAdMobInterstitialAndroidID;
+#endif
   }
 
   string GetAdMobBannerID() {
+#if UNITY_IOS
+    return kAdMobBannerID;
+#else
     return kAdMobBannerAndroidID;
+#endif
   }
 
   void RequestAdMobInterstitial() {

@@ -16,7 +16,8 @@ public class FingerManager : MonoBehaviour {
   private float maxReleaseForce = float.PositiveInfinity;
 
 	void Awake () {
-    // Finger IDs are used directly as indexes into these five slots.
+    // Finger IDs are used directly as indexes into these five slots; a touch with a higher ID is
+    // skipped.
     fingersData = new FingerData[5];
     for(int i = 0; i < fingersData.Length; i++) {
       fingersData[i] = new FingerData();
@@ -36,7 +37,7 @@ public class FingerManager : MonoBehaviour {
     lastTouchTime += Time.deltaTime;
     for(int i = 0; i < InputTouchWrapper.GetTouchCount(); i++) {
       int fingerID = InputTouchWrapper.GetFingerID(i);
-      if(fingerID < 0) {
+      if(fingerID < 0 || fingerID >= fingersData.Length) {
         continue;
       }
       fingersData[fingerID].touchPhase = InputTouchWrapper.GetPhase(i);

@@ -150,7 +150,7 @@ public class PauseView : BaseView
         }
 
         // check the outro animation for the gui prefab
-        if (pauseMenuGUI.GetComponent<Animation> () ["fadeout"].normalizedTime >= 1.0f) {
+        if (state == State.FadeOut && pauseMenuGUI.GetComponent<Animation> () ["fadeout"].normalizedTime >= 1.0f) {
             // inform mainController that we have been playing the exit animation and are now ready to continue
             mainController.EnterState (MainController.State.InGame);
         }
