@@ -56,8 +56,9 @@ public class BuildingGroup
         }
 
         if (validBuildings.Count > 0) {
-            // With three valid entries, Random.value 0.7 gives floor(2.1), which is index 2.
-            int n = Mathf.FloorToInt(UnityEngine.Random.value * validBuildings.Count);
+            // Integer Random.Range excludes its upper bound, so with three valid entries n is 0, 1
+            // or 2.
+            int n = UnityEngine.Random.Range(0, validBuildings.Count);
             building = validBuildings[n] as BuildingData;
             // A delayed pick starts its cooldown here, and because its delay is above zero the
             // next call draws again instead of reusing it.

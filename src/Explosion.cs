@@ -20,6 +20,6 @@ void Start () {
 	
 	private int GetRandomExposionSoundID()
 	{
-		return Mathf.FloorToInt(Random.value * explosionSounds.Length);
+		return Random.Range(0, explosionSounds.Length);
 	}
 }

@@ -11,6 +11,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
+using System.Globalization;
 
 public class MainController : MonoBehaviour
 {
@@ -475,7 +476,7 @@ public class MainController : MonoBehaviour
 	
 	public static void UpdateLastGiftTime()
 	{
-		PlayerPrefs.SetString("LastGiftTime", DateTime.UtcNow.ToString());
+		PlayerPrefs.SetString("LastGiftTime", DateTime.UtcNow.ToString(CultureInfo.InvariantCulture));
 	}
 	
 	/// <summary>
@@ -489,7 +490,7 @@ public class MainController : MonoBehaviour
 			UpdateLastGiftTime();
 		}
 		
-		TimeSpan elapsed = DateTime.UtcNow.Subtract(DateTime.Parse(PlayerPrefs.GetString("LastGiftTime", DateTime.UtcNow.ToString())));
+		TimeSpan elapsed = DateTime.UtcNow.Subtract(DateTime.Parse(PlayerPrefs.GetString("LastGiftTime", DateTime.UtcNow.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture));
 		return (float)elapsed.TotalSeconds;
 	}
 	

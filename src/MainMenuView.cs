@@ -397,7 +397,7 @@ public class MainMenuView : BaseView
                     giftTakeEffect.Play ();
 
                     // update the number of new items badge
-                    shopItemsAvailableBadge.SetActive (mainController.toyShopView.GetNumberOfItemsAvailableToBuy () >= 1);
+                    shopItemsAvailableBadge.SetActive (mainController.toyShopView.GetNumberOfItemsAvailableToBuy () >= 1 && !ToyBomberSettings.IsGemsTutorialEnabled ());
 
                     // show the banner once the player has taken a few gifts
                     if (MainController.GetGiftTier () > 10)

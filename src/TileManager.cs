@@ -97,6 +97,6 @@ public class TileManager
     {
         // Picks a layout index uniformly; a subclass may override this to choose in a different
         // way.
-        return Mathf.FloorToInt(UnityEngine.Random.value * tiersInfo[iTierID].tilesData.Length);
+        return UnityEngine.Random.Range(0, tiersInfo[iTierID].tilesData.Length);
     }
 }

@@ -248,8 +248,8 @@ public class ToyShopView : BaseView {
 		
 		if (candiesOwned < ToyBomberSettings.GetCandy()) {
 			candiesOwned = Mathf.Lerp(candiesOwned, ToyBomberSettings.GetCandy(), Time.deltaTime * 2f);
-			// Snaps to the stored value once the eased count lands exactly one below it.
-			if (candiesOwned + 1 == ToyBomberSettings.GetCandy()) {
+			// Snaps to the stored value once the eased count is within one of it.
+			if (candiesOwned + 1 >= ToyBomberSettings.GetCandy()) {
 				candiesOwned = ToyBomberSettings.GetCandy();
 			}
 		}

@@ -129,7 +129,7 @@ public class WorldGenerator : MonoBehaviour
             return available[0] as string;
         }
 
-        int n = Mathf.FloorToInt(UnityEngine.Random.value * available.Count);
+        int n = UnityEngine.Random.Range(0, available.Count);
         return available[n] as string;
     }
 
