@@ -11,7 +11,7 @@ public class GardenRiver : MonoBehaviour {
 	
 	void Start () {
 		mesh = SharedFunctions.AttachPrefab(transform, meshPrefab);
-		river = ((Component)mesh.transform.FindChild("River")).GetComponent<Renderer>();
+		river = mesh.transform.FindChild("River").GetComponent<Renderer>();
 	}
 	
 	void Update () {

@@ -93,7 +93,7 @@ public class ToyShopView : BaseView {
 	protected override void internalShowView() {
 		gui.SetActive(true);
 		backgroundGUI.SetActive(true);
-		((Component)light).gameObject.SetActive(true);
+		light.gameObject.SetActive(true);
 		isDraging = false;
 		isSliderEnabled = false;
 		
@@ -109,14 +109,14 @@ public class ToyShopView : BaseView {
 		// without the scroll sound.
 		SelectItem(selectedItem, true);
 		UpdateItems();
-		((Component)getCoinsButton).gameObject.SetActive(adWrapper.IsRewardedVideoReady());
+		getCoinsButton.gameObject.SetActive(adWrapper.IsRewardedVideoReady());
 		candiesOwned = ToyBomberSettings.GetCandy();
 	}
 	
 	protected override void internalHideView() {
 		gui.SetActive(false);
 		backgroundGUI.SetActive(false);
-		((Component)light).gameObject.SetActive(false);
+		light.gameObject.SetActive(false);
 	}
 	
 	protected override void internalUpdate() {
@@ -125,13 +125,13 @@ public class ToyShopView : BaseView {
         Ray ray = guiCamera.ScreenPointToRay(Input.mousePosition);
 		Ray backgroundRay = shopBackgroundCamera.ScreenPointToRay(Input.mousePosition);
 		
-		((Component)getCoinsButton).gameObject.SetActive(adWrapper.IsRewardedVideoReady());
+		getCoinsButton.gameObject.SetActive(adWrapper.IsRewardedVideoReady());
         // A click on the close button or the Escape key leaves for the main menu and skips the
         // rest of the frame.
         if(Input.GetMouseButtonDown(0) && closeButton.bounds.IntersectRay(ray) || Input.GetKeyDown(KeyCode.Escape))
         {
         	SharedFunctions.LogFlurryEvent("ToyShop_MainMenuClick");
-			SharedFunctions.PlayOneShot(((Component) mainController).GetComponent<AudioSource>(), clickSound , 1);
+			SharedFunctions.PlayOneShot(mainController.GetComponent<AudioSource>(), clickSound , 1);
 			
         	mainController.EnterState(MainController.State.MainMenu);
         	return;
@@ -186,7 +186,7 @@ public class ToyShopView : BaseView {
 
 				ToyBomberSettings.SetCandy(ToyBomberSettings.GetCandy() - items[selectedItem].price);
 				
-				SharedFunctions.PlayOneShot(((Component) mainController).GetComponent<AudioSource>(), toyPurchaseSound, 1);
+				SharedFunctions.PlayOneShot(mainController.GetComponent<AudioSource>(), toyPurchaseSound, 1);
 			
 				// the player has spend his tutorial coins -- start countdown for the next giftbox
 				if(ToyBomberSettings.IsCoinsTutorialEnabled())
@@ -205,7 +205,7 @@ public class ToyShopView : BaseView {
 			// frames.
 			if (buyButton.bounds.IntersectRay(backgroundRay) && !ToyBomberSettings.IsToyUnlocked(items[selectedItem].name) && ToyBomberSettings.GetCandy() < items[selectedItem].price)
 			{
-				SharedFunctions.PlayOneShot(((Component) mainController).GetComponent<AudioSource>(), notEnoughCoinsSound, 1);
+				SharedFunctions.PlayOneShot(mainController.GetComponent<AudioSource>(), notEnoughCoinsSound, 1);
 
 				itemPriceLabel.skin.label.normal.textColor = Color.red;
 			}
@@ -227,8 +227,8 @@ public class ToyShopView : BaseView {
 		// keeps in range, and Lerp eases toward it.
 		buyButton.material.mainTextureOffset = new Vector2(Mathf.Lerp(buyButton.material.mainTextureOffset.x, Mathf.Clamp(((float)ToyBomberSettings.GetCandy()/items[selectedItem].price-1)*0.5f, -0.5f, 0), Time.deltaTime*6), 0);
 		
-		((Component)buyButtonFlash).GetComponent<Renderer>().material.mainTextureOffset = new Vector2(-buyButtonFlashNode.localPosition.x, 0);
-		((Component)buyButtonFlash).GetComponent<Renderer>().enabled = backgroundGUI.GetComponent<Animation>().IsPlaying("itemEnoughCoins");
+		buyButtonFlash.GetComponent<Renderer>().material.mainTextureOffset = new Vector2(-buyButtonFlashNode.localPosition.x, 0);
+		buyButtonFlash.GetComponent<Renderer>().enabled = backgroundGUI.GetComponent<Animation>().IsPlaying("itemEnoughCoins");
 
 		itemPriceLabel.skin.label.normal.textColor = Color.Lerp(itemPriceLabel.skin.label.normal.textColor, Color.white, Time.deltaTime*8);
 		
@@ -340,16 +340,16 @@ public class ToyShopView : BaseView {
 		}
 		items = newItems;
 		for (int i = 0; i < items.Length; i++) {
-			items[i].highlight = ((Component)itemSlider.FindChild("Highlight" + items[i].name)).GetComponent<Renderer>();
-			items[i].checkbox = ((Component)itemSlider.FindChild("Checkbox" + items[i].name)).gameObject;
+			items[i].highlight = itemSlider.FindChild("Highlight" + items[i].name).GetComponent<Renderer>();
+			items[i].checkbox = itemSlider.FindChild("Checkbox" + items[i].name).gameObject;
 			items[i].sliderNode = itemSlider.FindChild("SliderNode" + items[i].name);
 			items[i].showcaseNode = backgroundGUI.transform.FindChild("ItemShowcase/ItemRotate/Node" + items[i].name);
-			items[i].sliderButton = ((Component)itemSlider.FindChild("Button" + items[i].name)).GetComponent<Renderer>();
+			items[i].sliderButton = itemSlider.FindChild("Button" + items[i].name).GetComponent<Renderer>();
 			
 			// A banner is optional; items without one keep banner null, and UpdateItems checks for
 			// that.
 			if (gui.transform.FindChild("NodeCenterLeft/Banner" + items[i].name) != null) {
-				items[i].banner = ((Component)gui.transform.FindChild("NodeCenterLeft/Banner" + items[i].name)).gameObject;
+				items[i].banner = gui.transform.FindChild("NodeCenterLeft/Banner" + items[i].name).gameObject;
 			}
 			
 			// Each toy is placed twice: a still copy on the GUI-layer slider and a copy in the
@@ -372,7 +372,7 @@ public class ToyShopView : BaseView {
 
 		// Swaps the two vertex-color shaders for the no-fog one on both the slider and the
 		// showcase renderers.
-		foreach(Renderer r in ((Component) itemSlider).GetComponentsInChildren<Renderer>()) {
+		foreach(Renderer r in itemSlider.GetComponentsInChildren<Renderer>()) {
 			if (r.material.shader.name == "Custom/Mobile-Diffuse-VertexColor" || r.material.shader.name == "Custom/Mobile-Diffuse-VertexColor-Fast") {
 				r.material.shader = vertexColorNoFogShader;
 			}
@@ -422,7 +422,7 @@ public class ToyShopView : BaseView {
 		}
 		
 		if (iForceUpdate == false) {
-			SharedFunctions.PlayOneShot(((Component) mainController).GetComponent<AudioSource>(), toyScrollSound, 1); 
+			SharedFunctions.PlayOneShot(mainController.GetComponent<AudioSource>(), toyScrollSound, 1); 
 		}
 		
 		selectedItem = iSelectedItem;
@@ -446,7 +446,7 @@ public class ToyShopView : BaseView {
 	/// </summary>
 	private void completeRewardedVideo(int reward) {
 		ToyBomberSettings.SetCandy(ToyBomberSettings.GetCandy() + reward);
-		SharedFunctions.PlayOneShot(((Component) mainController).GetComponent<AudioSource>(), toyPurchaseSound, 1);
+		SharedFunctions.PlayOneShot(mainController.GetComponent<AudioSource>(), toyPurchaseSound, 1);
 		SelectItem(selectedItem, true);
 	}
 
