@@ -18,7 +18,7 @@ public class FingerManager : MonoBehaviour {
 	void Awake () {
     // Finger IDs are used directly as indexes into these five slots; a touch with a higher ID is
     // skipped.
-    fingersData = new FingerData[5];
+    fingersData = new FingerData[kMaxFingers];
     for(int i = 0; i < fingersData.Length; i++) {
       fingersData[i] = new FingerData();
     }

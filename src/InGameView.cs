@@ -342,7 +342,7 @@ public class InGameView : BaseView
         distanceRecordReceived = false;
         // The plain distance icon shows only when a best is stored; otherwise the record icon
         // shows.
-        distanceIcon.SetActive(gameCenterWrapper.GetScore("ToyBomber_FlightDistance_1") == 0f ? false : true);
+        distanceIcon.SetActive(gameCenterWrapper.GetScore("ToyBomber_FlightDistance_1") != 0f);
         distanceRecordIcon.SetActive(!distanceIcon.activeSelf);
 
         availableBombs = maxBombs;
