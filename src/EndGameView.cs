@@ -106,8 +106,6 @@ public class EndGameView : BaseView
 
     protected override void internalUpdate()
     {
-        Ray ray = guiCamera.ScreenPointToRay(Input.mousePosition);
-
         // Deactivates the two widest digit groups of each counter every frame before the current
         // values are drawn into the group that fits them.
         DisableDigits(distanceDigits9999, distanceDigits99999);
