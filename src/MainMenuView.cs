@@ -532,15 +532,15 @@ public class MainMenuView : BaseView
             // so it disappears as soon as a gift is taken.
             if (!giftGUIAnimator.GetCurrentAnimatorStateInfo (0).IsName ("outro")) {
                 // update the gift countdown
-                int minutesSinceLastGift = Mathf.FloorToInt (
+                int minutesUntilNextGift = Mathf.FloorToInt (
                     (120f - MainController.GetTimeSinceLastGift ()) / 60);
                 // The remaining time is split into minutes and seconds. At 75.4 seconds elapsed,
                 // 44.6 seconds remain, giving 0 minutes and floor(44.6) = 44, so the label reads
                 // "0:44". At 10 seconds elapsed it reads "1:50".
-                int secondsSinceLastGift = Mathf.FloorToInt (
-                    120f - MainController.GetTimeSinceLastGift () - 60 * minutesSinceLastGift);
+                int secondsUntilNextGift = Mathf.FloorToInt (
+                    120f - MainController.GetTimeSinceLastGift () - 60 * minutesUntilNextGift);
                 // Seconds under ten get a leading zero: 4.5 seconds remaining gives "0:04".
-                giftCountdownLabel.OnGUI (guiCamera, minutesSinceLastGift.ToString () + (secondsSinceLastGift < 10 ? ":0" : ":") + secondsSinceLastGift.ToString ());
+                giftCountdownLabel.OnGUI (guiCamera, minutesUntilNextGift.ToString () + (secondsUntilNextGift < 10 ? ":0" : ":") + secondsUntilNextGift.ToString ());
             }
         }
     }
