@@ -21,14 +21,14 @@ public class TileManager
     {
         groupData = iGroupData;
 
-        string[] strSortedBuildingGroupNames = new string[groupData.Length];
-        for(int g = 0; g < strSortedBuildingGroupNames.Length; g++) {
-            strSortedBuildingGroupNames[g] = groupData[g].name;
+        string[] strBuildingGroupNames = new string[groupData.Length];
+        for(int g = 0; g < strBuildingGroupNames.Length; g++) {
+            strBuildingGroupNames[g] = groupData[g].name;
         }
 
         tierData = new TierData[tiersInfo.Length];
         for(int t = 0; t < tierData.Length; t++) {
-            tierData[t] = new TierData(tiersInfo[t].tilesData, strSortedBuildingGroupNames);
+            tierData[t] = new TierData(tiersInfo[t].tilesData, strBuildingGroupNames);
         }
     }
 
