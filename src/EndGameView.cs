@@ -178,12 +178,12 @@ public class EndGameView : BaseView
 
         if (endGameGUI.GetComponent<Animation>().IsPlaying("cookiesIdle"))
         {
-            int lastScoreVal = Mathf.RoundToInt(candys);
+            int lastCandyVal = Mathf.RoundToInt(candys);
             // While candy counts, the idle clip runs at double speed. The counting uses the same
             // ease, sound and snap scheme with a factor of 3.
             endGameGUI.GetComponent<Animation>()["cookiesIdle"].speed = 2f;
             candys = Mathf.Lerp(candys, candysFinal, Time.deltaTime * 3f);
-            if (lastScoreVal != Mathf.RoundToInt(candys))
+            if (lastCandyVal != Mathf.RoundToInt(candys))
             {
                 SharedFunctions.PlayOneShot(mainController.GetComponent<AudioSource>(), cookieGainSound, 0.5f);
             }
